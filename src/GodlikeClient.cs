@@ -22,6 +22,8 @@ public class GodlikeClient
 
     public void Start()
     {
+        // Stop disposes the socket, so each start dials on a new one.
+        WebSocketClient = new();
         Task.Run(StartWebSocket);
     }
 

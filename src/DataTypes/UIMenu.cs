@@ -16,8 +16,8 @@ namespace OSRSHelpers.DataTypes;
 /// Mirrors the client's right-click menu from live data. MenuOptions is keyed by each option's own
 /// index, not by its position in the array.
 /// </summary>
-public class UIMenu : BaseData {
-  public ConcurrentDictionary<int, MenuOptionData> MenuOptions { get; private set; } = new();
+public class UIMenu : BaseHandler {
+  public ConcurrentDictionary<int, DataTypes.MenuOptionData> MenuOptions { get; private set; } = new();
   public UIMenu(string InDataID, ThreadSafeWrapper InWrapper) : base(InDataID, InWrapper) { }
 
   /** Whether the menu is open */
@@ -31,16 +31,16 @@ public class UIMenu : BaseData {
   /// </summary>
   protected override void InternalSetFromJSON(JsonElement InData) {
     bIsMenuOpen = InData.GetProperty("is_menu_open").GetBoolean();
-    Position = Helpers.GetRegionFromData(InData.GetProperty("bounds"));
+    Position = Helpers.GetRegionFromData(InData.GetProperty("bounds")) ?? default;
     
     if (InData.TryGetProperty("menu_buttons", out JsonElement MenuButtons)) {
       // Null entries are skipped. A duplicate index makes ToDictionary throw after the open flag
       // and Position have already changed, so no signal fires. A new dictionary is built, so code
       // holding the old one sees an unchanged snapshot.
-      MenuOptions = new ConcurrentDictionary<int, MenuOptionData>(
+      MenuOptions = new ConcurrentDictionary<int, DataTypes.MenuOptionData>(
         MenuButtons.EnumerateArray()
           .Where(x => x.ValueKind != JsonValueKind.Null)
-          .Select(x => new MenuOptionData(x))
+          .Select(x => new DataTypes.MenuOptionData(x))
           .ToDictionary(x => x.Index, x => x));
 
     }
@@ -67,12 +67,12 @@ public class UIMenu : BaseData {
       ForceUpdate();
     }
 
-    if (!MenuOptions.TryGetValue(InIndex, out MenuOptionData? MenuOption)) {
+    if (!MenuOptions.TryGetValue(InIndex, out DataTypes.MenuOptionData? MenuOption)) {
       PrintManager.PrintInfo("Failed to click menu option: Couldn't find option.", (PrintOptions)"UIMenu");
       return false;
     }
     
-    GameRegion OptionRegion = MenuOption.Position;
+    GameRegion OptionRegion = MenuOption.Region ?? default;
     MouseMoveOptions Options = InMouseMoveOptions ?? new MouseMoveOptions();
     Options.Destination = OptionRegion.Center;
     // Lets the click land within a third of the option's size around its center. For example, a
@@ -104,8 +104,8 @@ public class UIMenu : BaseData {
     // InName and InTarget are unanchored regex patterns, so "Use" also matches longer text and
     // special characters must be escaped. A bad pattern throws. Only the first match is clicked,
     // and dictionary order is not fixed when several options match.
-    foreach (KeyValuePair<int,MenuOptionData> Option in MenuOptions.Where(x => Regex.IsMatch(x.Value.Option, InName) && (InTarget == null || Regex.IsMatch(x.Value.Target, InTarget)))) {
-      GameRegion OptionRegion = Option.Value.Position;
+    foreach (KeyValuePair<int,DataTypes.MenuOptionData> Option in MenuOptions.Where(x => Regex.IsMatch(x.Value.Option, InName) && (InTarget == null || Regex.IsMatch(x.Value.Target, InTarget)))) {
+      GameRegion OptionRegion = Option.Value.Region ?? default;
       MouseMoveOptions Options = InMouseMoveOptions ?? new MouseMoveOptions();
       Options.Destination = OptionRegion.Center;
       Options.DestRange = new Point(MathHelpers.Trunc(OptionRegion.Width / 3d), MathHelpers.Trunc(OptionRegion.Height / 3d));
@@ -129,9 +129,9 @@ public class UIMenu : BaseData {
     public bool bIsDeprioritized { get; init; }
     public bool bIsItemOp { get; init; }
     public GameRegion Position { get; init; }
-    public ItemContainer.ItemData? Item { get; init; }
-    public NPC.NPCData? NPC { get; init; }
-    public ClosePlayers.RemotePlayerData? RemotePlayer { get; init; }
+    public ItemData? Item { get; init; }
+    public NPCData? NPC { get; init; }
+    public RemotePlayerData? RemotePlayer { get; init; }
 
     internal MenuOptionData() { }
     
@@ -147,16 +147,16 @@ public class UIMenu : BaseData {
       bIsForceLeftClick = InJson.GetProperty("is_force_left_click").GetBoolean();
       bIsDeprioritized = InJson.GetProperty("is_deprioritized").GetBoolean();
       bIsItemOp = InJson.GetProperty("is_item_op").GetBoolean();
-      Position = Helpers.GetRegionFromData(InJson.GetProperty("bounds"));
+      Position = Helpers.GetRegionFromData(InJson.GetProperty("bounds")) ?? default;
       if (InJson.TryGetProperty("item", out JsonElement ItemData) && ItemData.ValueKind != JsonValueKind.Null) {
-        Item = new ItemContainer.ItemData(ItemData, -1);
+        Item = new DataTypes.ItemData(ItemData, -1);
       }
       if (InJson.TryGetProperty("npc", out JsonElement NPCData) && NPCData.ValueKind != JsonValueKind.Null) {
-        NPC = new NPC.NPCData(NPCData);
+        NPC = new DataTypes.NPCData(NPCData);
       }
 
       if (InJson.TryGetProperty("player", out JsonElement RemotePlayerData) && RemotePlayerData.ValueKind != JsonValueKind.Null) {
-        RemotePlayer = new ClosePlayers.RemotePlayerData(RemotePlayerData);
+        RemotePlayer = new DataTypes.RemotePlayerData(RemotePlayerData);
       }
     }
   }

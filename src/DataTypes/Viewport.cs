@@ -4,7 +4,7 @@ using System.Text.Json;
 
 namespace OSRSHelpers.DataTypes;
 
-public class Viewport : BaseData {
+public class Viewport : BaseHandler {
     public Viewport(string InDataID, ThreadSafeWrapper InWrapper) : base(InDataID, InWrapper) {
     }
     
@@ -16,14 +16,17 @@ public class Viewport : BaseData {
     public int Width { get; private set; }
     /** Height in game coordinates (North to South span of viewport) */
     public int Height { get; private set; }
+    /** The viewport as a region, without the window offsets; null until the first data arrives */
+    public GameRegion? Region { get; private set; }
 
     protected override void InternalSetFromJSON(JsonElement InData) {
       X = InData.GetProperty("x").GetInt32();
       Y = InData.GetProperty("y").GetInt32();
       Width = InData.GetProperty("width").GetInt32();
       Height = InData.GetProperty("height").GetInt32();
+      Region = GameRegion.MakeFromGameCoordsClamped(X, Y, X + Width, Y + Height);
 
-      // Raised only after all four fields are updated.
+      // Raised only after all fields are updated.
       Signals.OnViewportChanged.Trigger(this);
 
     }

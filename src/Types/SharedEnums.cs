@@ -127,3 +127,41 @@ namespace OSRSHelpers.Types
         Music = 14,
     }
 }
+
+namespace OSRSHelpers.Types
+{
+    // Chat message types, by the client's numbers
+    public enum EChatMessageType
+    {
+        UNKNOWN = -1,
+        GAMEMESSAGE = 0,
+        MODCHAT = 1,
+        PUBLICCHAT = 2,
+        PRIVATECHAT = 3,
+        ENGINE = 4,
+        LOGINLOGOUTNOTIFICATION = 5,
+        PRIVATECHATOUT = 6,
+        MODPRIVATECHAT = 7,
+        FRIENDSCHAT = 9,
+        FRIENDSCHATNOTIFICATION = 11,
+        BROADCAST = 14,
+        ITEM_EXAMINE = 27,
+        NPC_EXAMINE = 28,
+        OBJECT_EXAMINE = 29,
+        FRIENDNOTIFICATION = 30,
+        IGNORENOTIFICATION = 31,
+        CLAN_CHAT = 41,
+        CLAN_MESSAGE = 43,
+        CLAN_GUEST_CHAT = 44,
+        CLAN_GUEST_MESSAGE = 46,
+        CONSOLE = 99,
+        TRADEREQ = 101,
+        TRADE = 102,
+        CHALREQ_TRADE = 103,
+        CHALREQ_FRIENDSCHAT = 104,
+        SPAM = 105,
+        PLAYERRELATED = 106,
+        TENSECTIMEOUT = 107,
+        WELCOME = 108,
+    }
+}
