@@ -102,6 +102,8 @@ public class GodlikeClient
     /// </summary>
     private async void StartWebSocket()
     {
+        // A failure stops this start's own socket, not one that a later Start has made since.
+        var webSocket = WebSocketClient;
         try
         {
             ScriptManager.AssertScriptRunning(false);
@@ -112,7 +114,7 @@ public class GodlikeClient
         }
         catch (Exception ex)
         {
-            StopWebSocket(WebSocketClient);
+            StopWebSocket(webSocket);
             PrintWebsocketException(ex);
         }
     }

@@ -73,8 +73,8 @@ public class GameClientTests : IDisposable
         WaitUntil(() => Shared.SlayerInfo.Amount == 31);
         StopScript();
 
-        WriteState(Slayer(32, "Lumbridge"));
         StartScript();
+        WriteState(Slayer(32, "Lumbridge"));
         WaitUntil(() => Shared.SlayerInfo.Amount == 32);
         StopScript();
     }
