@@ -31,7 +31,7 @@ public class GodlikeClient
     {
         // Only subscribers are cleared; the Values cache stays, so a later subscriber is not
         // called until its value changes.
-        Subscribers.Clear();
+        lock (Subscribers) Subscribers.Clear();
 
         PrintManager.PrintMinor("Stopping WebSocket connection...");
         StopWebSocket(WebSocketClient);
@@ -137,7 +137,16 @@ public class GodlikeClient
                 continue;
 
             PrintManager.PrintMinor("Message received: " + message);
-            ProcessContent(message);
+            // A message that can't be read, or a subscriber that throws, is printed and skipped; it
+            // does not end the connection.
+            try
+            {
+                ProcessContent(message);
+            }
+            catch (Exception ex)
+            {
+                PrintWebsocketException(ex);
+            }
         }
     }
 
@@ -210,7 +219,7 @@ public class GodlikeClient
             // which is passed as JSON text.
             if (property.Value.ValueKind == JsonValueKind.Object)
             {
-                if (Subscribers.TryGetValue((property.Name, ""), out var actions))
+                if (TryGetSubscribers((property.Name, ""), out var actions))
                 {
                     var value = property.Value.ToString();
                     // Callbacks run on the first value seen and after that only when the text
@@ -230,7 +239,7 @@ public class GodlikeClient
                 }
 
                 foreach (var sub in property.Value.EnumerateObject())
-                    if (Subscribers.TryGetValue((property.Name, sub.Name), out var subActions))
+                    if (TryGetSubscribers((property.Name, sub.Name), out var subActions))
                     {
                         var value = sub.Value.ToString();
                         if (!Values.TryGetValue((property.Name, sub.Name), out var oldValue) || oldValue != value)
@@ -249,46 +258,69 @@ public class GodlikeClient
     }
 
     /// <summary>
+    /// The script thread changes Subscribers while the receive task reads them, so both lock it, and
+    /// callbacks run from a copy taken under the lock.
+    /// </summary>
+    private bool TryGetSubscribers((string, string) InKey, out Action<string>[] OutActions)
+    {
+        lock (Subscribers)
+            OutActions = Subscribers.TryGetValue(InKey, out var actions) ? actions.ToArray() : [];
+        return OutActions.Length > 0;
+    }
+
+    /// <summary>
     /// Adding the same action twice makes it run twice per change.
     /// </summary>
     public void Subscribe(string InDataContainer, string InDataKey, Action<string> InAction)
     {
-        if (!Subscribers.TryGetValue((InDataContainer, InDataKey), out var actions))
-            Subscribers[(InDataContainer, InDataKey)] = actions = new List<Action<string>>();
+        lock (Subscribers)
+        {
+            if (!Subscribers.TryGetValue((InDataContainer, InDataKey), out var actions))
+                Subscribers[(InDataContainer, InDataKey)] = actions = new List<Action<string>>();
 
-        actions.Add(InAction);
+            actions.Add(InAction);
+        }
 
         PrintManager.PrintMinor("Subscribed to " + InDataContainer + "/" + InDataKey, "Godlike Client");
     }
 
     public void Subscribe(string InDataContainer, Action<string> InAction)
     {
-        if (!Subscribers.TryGetValue((InDataContainer, ""), out var actions))
-            Subscribers[(InDataContainer, "")] = actions = new List<Action<string>>();
+        lock (Subscribers)
+        {
+            if (!Subscribers.TryGetValue((InDataContainer, ""), out var actions))
+                Subscribers[(InDataContainer, "")] = actions = new List<Action<string>>();
 
-        actions.Add(InAction);
+            actions.Add(InAction);
+        }
 
         PrintManager.PrintMinor("Subscribed to " + InDataContainer, "Godlike Client");
     }
 
     public void Unsubscribe(string InDataContainer, string InDataKey, Action<string> InAction)
     {
-        if (!Subscribers.TryGetValue((InDataContainer, InDataKey), out var actions)) return;
+        lock (Subscribers)
+        {
+            if (!Subscribers.TryGetValue((InDataContainer, InDataKey), out var actions)) return;
 
-        // Removes one occurrence of the action.
-        actions.Remove(InAction);
-        // Empty lists are dropped so ProcessContent skips the key entirely.
-        if (actions.Count == 0) Subscribers.Remove((InDataContainer, InDataKey));
+            // Removes one occurrence of the action.
+            actions.Remove(InAction);
+            // Empty lists are dropped so ProcessContent skips the key entirely.
+            if (actions.Count == 0) Subscribers.Remove((InDataContainer, InDataKey));
+        }
 
         PrintManager.PrintMinor("Unsubscribed from " + InDataContainer + "/" + InDataKey, "Godlike Client");
     }
 
     public void Unsubscribe(string InDataContainer, Action<string> InAction)
     {
-        if (!Subscribers.TryGetValue((InDataContainer, ""), out var actions)) return;
+        lock (Subscribers)
+        {
+            if (!Subscribers.TryGetValue((InDataContainer, ""), out var actions)) return;
 
-        actions.Remove(InAction);
-        if (actions.Count == 0) Subscribers.Remove((InDataContainer, ""));
+            actions.Remove(InAction);
+            if (actions.Count == 0) Subscribers.Remove((InDataContainer, ""));
+        }
 
         PrintManager.PrintMinor("Unsubscribed from " + InDataContainer, "Godlike Client");
     }

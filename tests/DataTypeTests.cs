@@ -35,10 +35,11 @@ public class DataTypeTests
     }
 
     [Fact]
-    public void MenuOption_StripsTags_AndReadsTheOptionalItemNPCAndPlayer()
+    public void MenuOption_StripsTags_ReadsTheIdentifierAndParams_AndTheOptionalItemNPCAndPlayer()
     {
         var plain = new MenuOptionData(Json(MenuOption(2, "<col=ff>Attack</col>", "<col=ffff00>Goblin", 168, ",\"npc\":null")));
         Assert.Equal((2, "Attack", "Goblin", true), (plain.Index, plain.Option, plain.Target, plain.bIsDeprioritized));
+        Assert.Equal((12, 52, 54), (plain.Identifier, plain.Param0, plain.Param1));
         Assert.Equal(new GameRegion(244, 195, 120, 15), plain.Region);
         Assert.Null(plain.Item);
         Assert.Null(plain.NPC);

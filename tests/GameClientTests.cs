@@ -121,6 +121,42 @@ public class GameClientTests : IDisposable
     }
 
     [Fact]
+    public void AContainerThatAHandlerCannotRead_IsSkipped_AndLaterDataStillArrives()
+    {
+        // The slayer handler reads the name, then throws on the missing amount.
+        WriteState("""{"slayer":{"name":"Orcs"}}""");
+        StartScript();
+        WaitUntil(() => Shared.SlayerInfo.Name == "Orcs");
+
+        WriteState(Slayer(33, "Lumbridge"));
+        WaitUntil(() => Shared.SlayerInfo.Amount == 33);
+        StopScript();
+    }
+
+    [Fact]
+    public void Subscribe_WhileACallbackRuns_LetsTheRestOfTheMessageReachItsSubscribers()
+    {
+        var entered = new ManualResetEventSlim();
+        var release = new ManualResetEventSlim();
+        var amount = new ConcurrentQueue<string>();
+        var client = new GodlikeClient();
+        client.Subscribe("slayer", _ =>
+        {
+            entered.Set();
+            release.Wait(TimeSpan.FromSeconds(10));
+        });
+        client.Subscribe("slayer", "amount", amount.Enqueue);
+        ScriptManager.StartScript();
+        client.Start();
+        Assert.True(entered.Wait(TimeSpan.FromSeconds(10)));
+
+        client.Subscribe("slayer", _ => { });
+        release.Set();
+        WaitUntil(() => amount.Count == 1);
+        client.Stop();
+    }
+
+    [Fact]
     public void ForceUpdate_AsTheMenuClickDoesByDefault_AppliesTheReply()
     {
         WriteState($$"""{"menu":{{Menu(true, MenuOption(0, "Attack", "Goblin", 168))}}}""");

@@ -16,7 +16,7 @@ internal static class TestData
         $$"""{"name":"{{InName}}","id":{{InPrice + 1000}},"hash":3,"ge_price":{{InPrice}},"quantity":{{InQuantity}}}""";
 
     public static string MenuOption(int InIndex, string InOption, string InTarget, int InY, string InExtra = "") =>
-        $$"""{"index":{{InIndex}},"option":"{{InOption}}","target":"{{InTarget}}","type":10,"is_force_left_click":false,"is_deprioritized":true,"is_item_op":false,"bounds":{"x":240,"y":{{InY}},"width":120,"height":15}{{InExtra}}}""";
+        $$"""{"index":{{InIndex}},"option":"{{InOption}}","target":"{{InTarget}}","identifier":{{InIndex + 10}},"type":10,"param0":52,"param1":54,"is_force_left_click":false,"is_deprioritized":true,"is_item_op":false,"bounds":{"x":240,"y":{{InY}},"width":120,"height":15}{{InExtra}}}""";
 
     public static string Menu(bool InbOpen, params string[] InOptions) =>
         $$"""{"is_menu_open":{{(InbOpen ? "true" : "false")}},"bounds":{"x":240,"y":150,"width":120,"height":49},"menu_buttons":[{{string.Join(',', InOptions)}}]}""";

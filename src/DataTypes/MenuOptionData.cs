@@ -30,7 +30,10 @@ public class MenuOptionData
         // Tags are stripped so Option and Target compare as plain text. Null becomes empty.
         Option = InJson.GetProperty("option").GetString()?.RemoveHtmlTags() ?? "";
         Target = InJson.GetProperty("target").GetString()?.RemoveHtmlTags() ?? "";
+        Identifier = InJson.GetProperty("identifier").GetInt32();
         Type = InJson.GetProperty("type").GetInt32();
+        Param0 = InJson.GetProperty("param0").GetInt32();
+        Param1 = InJson.GetProperty("param1").GetInt32();
         bIsForceLeftClick = InJson.GetProperty("is_force_left_click").GetBoolean();
         bIsDeprioritized = InJson.GetProperty("is_deprioritized").GetBoolean();
         bIsItemOp = InJson.GetProperty("is_item_op").GetBoolean();

@@ -136,14 +136,16 @@ public class UIMenu : BaseHandler {
     internal MenuOptionData() { }
     
     /// <summary>
-    /// Every property read with GetProperty must be present. Identifier, Param0 and Param1 are
-    /// never set here and stay 0.
+    /// Every property read with GetProperty must be present.
     /// </summary>
     public MenuOptionData(JsonElement InJson) {
       Index = InJson.GetProperty("index").GetInt32();
       Option = InJson.GetProperty("option").GetString() ?? "";
       Target = InJson.GetProperty("target").GetString() ?? "";
+      Identifier = InJson.GetProperty("identifier").GetInt32();
       Type = InJson.GetProperty("type").GetInt32();
+      Param0 = InJson.GetProperty("param0").GetInt32();
+      Param1 = InJson.GetProperty("param1").GetInt32();
       bIsForceLeftClick = InJson.GetProperty("is_force_left_click").GetBoolean();
       bIsDeprioritized = InJson.GetProperty("is_deprioritized").GetBoolean();
       bIsItemOp = InJson.GetProperty("is_item_op").GetBoolean();
