@@ -6,10 +6,10 @@ namespace OSRSHelpers
     public static class Helpers
     {
         /// <summary>
-        /// Added to every x and y before a point or region is built.
+        /// Where the client's canvas starts. Added to every x and y before a point or region is built.
         /// </summary>
-        private const int MAGIC_NUMBER_X = 4;
-        private const int MAGIC_NUMBER_Y = 27;
+        private const int CANVAS_OFFSET_X = 4;
+        private const int CANVAS_OFFSET_Y = 27;
 
         public static JsonElement? TryGetProperty(this JsonElement InData, string InName)
         {
@@ -33,7 +33,7 @@ namespace OSRSHelpers
             if (x < 0 || y < 0)
                 return null;
 
-            return GamePoint.MakeFromGameCoordsClamped(x + MAGIC_NUMBER_X, y + MAGIC_NUMBER_Y);
+            return GamePoint.MakeFromGameCoordsClamped(x + CANVAS_OFFSET_X, y + CANVAS_OFFSET_Y);
         }
 
         public static GamePoint? GetPositionFromData(JsonElement? InData, string InPrefix)
@@ -48,7 +48,7 @@ namespace OSRSHelpers
             if (x < 0 || y < 0)
                 return null;
 
-            return GamePoint.MakeFromGameCoordsClamped(x + MAGIC_NUMBER_X, y + MAGIC_NUMBER_Y);
+            return GamePoint.MakeFromGameCoordsClamped(x + CANVAS_OFFSET_X, y + CANVAS_OFFSET_Y);
         }
 
         public static GameRegion? GetRegionFromData(JsonElement? InData)
@@ -66,8 +66,8 @@ namespace OSRSHelpers
 
             // Corners are x,y and x+width,y+height: x=10, y=20, width=30, height=40 gives (14,47)
             // to (44,87).
-            return GameRegion.MakeFromGameCoordsClamped(x + MAGIC_NUMBER_X, y + MAGIC_NUMBER_Y,
-                x + width + MAGIC_NUMBER_X, y + height + MAGIC_NUMBER_Y);
+            return GameRegion.MakeFromGameCoordsClamped(x + CANVAS_OFFSET_X, y + CANVAS_OFFSET_Y,
+                x + width + CANVAS_OFFSET_X, y + height + CANVAS_OFFSET_Y);
         }
 
         public static GamePoint? LocalToCanvas(int InX, int InY, int InTileHeight)
@@ -111,8 +111,8 @@ namespace OSRSHelpers
                     var viewX = (int)Math.Round(tileViewWidth / 2f + rotatedX * clientScale / yRotCosHeight);
                     var viewY = (int)Math.Round(tileViewHeight / 2f + yRotSinHeight * clientScale / yRotCosHeight);
 
-                    return GamePoint.MakeFromGameCoordsClamped(viewX + tileViewLeft + MAGIC_NUMBER_X,
-                        viewY + tileViewTop + MAGIC_NUMBER_Y);
+                    return GamePoint.MakeFromGameCoordsClamped(viewX + tileViewLeft + CANVAS_OFFSET_X,
+                        viewY + tileViewTop + CANVAS_OFFSET_Y);
                 }
             }
 

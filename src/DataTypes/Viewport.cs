@@ -16,7 +16,7 @@ public class Viewport : BaseHandler {
     public int Width { get; private set; }
     /** Height in game coordinates (North to South span of viewport) */
     public int Height { get; private set; }
-    /** The viewport as a region, without the window offsets; null until the first data arrives */
+    /** The viewport as a region, without the canvas offsets; null until the first data arrives */
     public GameRegion? Region { get; private set; }
 
     protected override void InternalSetFromJSON(JsonElement InData) {
