@@ -41,8 +41,7 @@ public class GodlikeClient
     public JsonElement? SendMessage(string InMessage, bool InbWaitForResponse)
     {
         // Blocks the calling thread until the send, and any wait for the reply, has finished.
-        var result = ThreadHelpers.WaitWithReturn(Task.Run(() => SendMessageInternal(InMessage, InbWaitForResponse)));
-        return result.Item1;
+        return ThreadHelpers.WaitWithReturn(Task.Run(() => SendMessageInternal(InMessage, InbWaitForResponse))).Item1;
     }
 
     private async Task<JsonElement?> SendMessageInternal(string InMessage, bool InbWaitForResponse)

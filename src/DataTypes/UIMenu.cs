@@ -59,7 +59,7 @@ public class UIMenu : BaseHandler {
   public bool TryClickOption(int InIndex, MouseMoveOptions? InMouseMoveOptions = null, bool InbShouldForceUpdate = true) {
     // Checks the open state as it was before any forced refresh.
     if (!bIsMenuOpen) {
-      PrintManager.PrintInfo("Failed to click menu option: Menu is not open.", (PrintOptions)"UIMenu");
+      PrintManager.PrintInfo("Failed to click menu option: Menu is not open.", "UIMenu");
       return false;
     }
 
@@ -68,7 +68,7 @@ public class UIMenu : BaseHandler {
     }
 
     if (!MenuOptions.TryGetValue(InIndex, out DataTypes.MenuOptionData? MenuOption)) {
-      PrintManager.PrintInfo("Failed to click menu option: Couldn't find option.", (PrintOptions)"UIMenu");
+      PrintManager.PrintInfo("Failed to click menu option: Couldn't find option.", "UIMenu");
       return false;
     }
     
@@ -93,7 +93,7 @@ public class UIMenu : BaseHandler {
    */
   public bool TryClickOption(string InName, string? InTarget = null, MouseMoveOptions? InMouseMoveOptions = null, bool InbShouldForceUpdate = true) {
     if (!bIsMenuOpen) {
-      PrintManager.PrintInfo("Failed to click menu option: Menu is not open.", (PrintOptions)"UIMenu");
+      PrintManager.PrintInfo("Failed to click menu option: Menu is not open.", "UIMenu");
       return false;
     }
 
@@ -113,7 +113,7 @@ public class UIMenu : BaseHandler {
       return true;
     }
     
-    PrintManager.PrintInfo("Failed to click menu option: Couldn't find option.", (PrintOptions)"UIMenu");
+    PrintManager.PrintInfo("Failed to click menu option: Couldn't find option.", "UIMenu");
     return false;
   }
 
