@@ -15,7 +15,7 @@ public class ProjectileHandler : BaseHandler
     protected override void InternalSetFromJSON(JsonElement InData)
     {
         // A message without "projectiles" keeps the previous list and fires no signal.
-        if (!InData.TryGetProperty("projectiles", out var x))
+        if (!InData.TryGetProperty("projectiles", out var projectiles))
         {
             return;
         }
@@ -23,9 +23,8 @@ public class ProjectileHandler : BaseHandler
         // The bag is replaced rather than cleared, so a reader still holding the old bag never
         // sees it change.
         Projectiles = [..
-            x.EnumerateArray()
-            .Select((x) => new ProjectileData(x))
-            .ToList()
+            projectiles.EnumerateArray()
+            .Select(x => new ProjectileData(x))
         ];
 
         Signals.OnProjectilesChanged.Trigger(this);

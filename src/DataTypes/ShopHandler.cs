@@ -22,9 +22,9 @@ public class ShopHandler : ItemContainerHandler
 
         // The region resets to null when bounds are absent or null, rather than keeping the last
         // value.
-        ShopRegion = (InData.TryGetProperty("shop_bounds", out var x) &&
-                      x.ValueKind != JsonValueKind.Null) ? 
-                     Helpers.GetRegionFromData(x) :
+        ShopRegion = (InData.TryGetProperty("shop_bounds", out var shopBounds) &&
+                      shopBounds.ValueKind != JsonValueKind.Null) ? 
+                     Helpers.GetRegionFromData(shopBounds) :
                      null;
 
         // Open state and region are already stored even when this returns false. Only the log line
